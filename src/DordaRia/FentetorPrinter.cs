@@ -403,9 +403,9 @@ namespace DordaRia
             }
         }
         
-        internal static string MitjaMember {
+        internal static string DaltatiaMember {
             get {
-                return ResourceManager.GetString("MitjaMember", resourceCulture);
+                return ResourceManager.GetString("DaltatiaMember", resourceCulture);
             }
         }
         

@@ -123,7 +123,7 @@ namespace DordaRia.Line
         {
         }
 
-        private static void RemoveSloChars(ref string text)
+        internal static void RemoveSloChars(ref string text)
         {
             var rex = new Regex("[ČŽŠžčš]");
             MatchEvaluator me = delegate (Match match)

@@ -22,6 +22,7 @@ namespace DordaRia.Line
         {
 
             _settings = settings;
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
             _port = new SerialPort(_settings.PortName)
             {
