@@ -3,7 +3,7 @@
 # libgdiplus for System.Drawing, CUPS with cups-pdf as the receipt printer,
 # socat for a serial pseudo-terminal and poppler-utils to read the PDFs.
 set -e
-packages="libgdiplus cups printer-driver-cups-pdf socat poppler-utils"
+packages="libgdiplus fonts-urw-base35 cups printer-driver-cups-pdf socat poppler-utils"
 if ! dpkg -s $packages >/dev/null 2>&1; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y $packages

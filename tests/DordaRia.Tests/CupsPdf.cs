@@ -19,13 +19,18 @@ namespace DordaRia.Tests
 
         internal static string PrintedText(Func<bool> print)
         {
+            return Run("pdftotext", "-layout " + PrintedPdf(print) + " -");
+        }
+
+        internal static string PrintedPdf(Func<bool> print)
+        {
             var before = Pdfs();
             Assert.True(print());
             for (var waited = 0; waited < 30000; waited += 200)
             {
                 var added = Pdfs().Except(before).FirstOrDefault();
                 if (added != null && Run("lpstat", "-o").Trim().Length == 0)
-                    return Run("pdftotext", "-layout " + added + " -");
+                    return added;
                 Thread.Sleep(200);
             }
 

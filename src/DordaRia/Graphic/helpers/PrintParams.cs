@@ -8,9 +8,12 @@ namespace DordaRia.Graphic.helpers
     /// </summary>
     internal class PrintParams : IDisposable
     {
-        private readonly Font _normalFont = new Font(FontFamily.GenericSansSerif, 7);
-        private readonly Font _totalFont = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Bold);
-        private readonly Font _invoiceNumFont = new Font(FontFamily.GenericSansSerif, 8, FontStyle.Bold);
+        // A narrow font: the documents leave 30 (1/100 inch) for an amount beside a truncated name
+        private const string FontName = "Arial Narrow";
+
+        private readonly Font _normalFont = new Font(FontName, 7);
+        private readonly Font _totalFont = new Font(FontName, 10, FontStyle.Bold);
+        private readonly Font _invoiceNumFont = new Font(FontName, 8, FontStyle.Bold);
 
         internal PrintParams(Graphics g, float xPos, float yPos, float width, bool slovenianCharSupport)
         {
