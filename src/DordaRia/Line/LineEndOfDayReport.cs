@@ -144,8 +144,8 @@ namespace DordaRia.Line
         {
             LinePrintHelper.GoToNextLine(port);
             LinePrintHelper.PrintLineAligned(port,
-                Localize.InvoicesIncuded + _inv.Min(x => x.ClientInvoiceID).ToString("0000") + Localize.To +
-                _inv.Max(x => x.ClientInvoiceID).ToString("0000"), _width,
+                Localize.InvoicesIncuded + _inv.Min(x => (int?)x.ClientInvoiceID).GetValueOrDefault().ToString("0000") + Localize.To +
+                _inv.Max(x => (int?)x.ClientInvoiceID).GetValueOrDefault().ToString("0000"), _width,
                 _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Center);
             LinePrintHelper.PrintTab(port, Localize.InvoiceNum, Localize.Discount, Localize.Total, _width,
                 _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left, PrintAlign.Right,

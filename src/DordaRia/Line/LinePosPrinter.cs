@@ -299,7 +299,7 @@ namespace DordaRia.Line
                         LinePrintHelper.PrintLeftAndRight(port, ll, rr, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport);
                         //Credit after
-                        ll = Localize.PointsAfter;
+                        ll = Localize.CreditAfter;
                         rr = inv.CreditAfter.ToString("C2");
                         LinePrintHelper.PrintLeftAndRight(port, ll, rr, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport);

@@ -121,6 +121,8 @@ namespace DordaRia.Line
 
         public static void CutPaper(IPrintLines port, PrinterCutCodes useCutCode)
         {
+            if (port.CanCutPaper())
+                port.CutPaper();
         }
 
         internal static void RemoveSloChars(ref string text)
