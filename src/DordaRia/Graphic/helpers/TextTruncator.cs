@@ -39,7 +39,7 @@ namespace DordaRia.Graphic.helpers
         }
 
         /// <summary>
-        /// Splits the text at spaces into lines no wider than width; a longer word is cut
+        /// Splits the text at spaces into lines no wider than width
         /// </summary>
         internal static List<string> SplitIntoLines(string text, int width, Font font)
         {
@@ -57,14 +57,6 @@ namespace DordaRia.Graphic.helpers
                 if (line.Length > 0)
                     lines.Add(line);
                 line = word;
-                while (line.Length > 1 && TextSize(line, font) > width)
-                {
-                    var cut = line.Length - 1;
-                    while (cut > 1 && TextSize(line.Substring(0, cut), font) > width)
-                        cut--;
-                    lines.Add(line.Substring(0, cut));
-                    line = line.Substring(cut);
-                }
             }
 
             lines.Add(line);
