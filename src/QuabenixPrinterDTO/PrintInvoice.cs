@@ -110,6 +110,7 @@ namespace QuabenixPrinterDTO
     public class PrintInvoiceReturn
     {
         public string Number { get; set; }
+        public string SourceNumber { get; set; }
         public DateTime InvReturnDate { get; set; }
         public List<PrintInvoiceItem> Items { get; set; } = new List<PrintInvoiceItem>();
         public bool Taxed { get; set; }

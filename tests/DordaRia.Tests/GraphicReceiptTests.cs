@@ -52,7 +52,7 @@ namespace DordaRia.Tests
         }
 
         [Fact]
-        public void PrintInvoice_PersonClientAndPos2Units()
+        public void PrintInvoice_PersonClientPos2UnitsAndStaffOnTop()
         {
             var invoice = Samples.Invoice(new PrintInvoice
             {
@@ -64,8 +64,9 @@ namespace DordaRia.Tests
                 }
             });
 
-            var text = CupsPdf.PrintedText(() => Samples.Printer().PrintInvoice(invoice));
+            var text = CupsPdf.PrintedText(() => Samples.Printer(pos => pos.StaffPrintLoc = 1).PrintInvoice(invoice));
 
+            Assert.Contains("Blagajnik: Ana Novak\nRačun št.: 2026-000123", Regex.Replace(text, " *\n+", "\n"));
             Assert.Contains("Janez Kranjski", text);
             Assert.Contains("2 kg", text);
             Assert.Contains("10 kos", text);
@@ -193,10 +194,11 @@ namespace DordaRia.Tests
         [Theory]
         [InlineData(2, "Polog gotovine")]
         [InlineData(3, "Dvig gotovine")]
-        public void CashRegisterPrint_PrintsBillTypeAndCash(int billTypeId, string billType)
+        public void CashRegisterPrint_PrintsStaffOnTopBillTypeAndCash(int billTypeId, string billType)
         {
-            var text = CupsPdf.PrintedText(() => Samples.Printer().CashRegisterPrint(Samples.Bill(billTypeId)));
+            var text = CupsPdf.PrintedText(() => Samples.Printer(pos => pos.StaffPrintLoc = 1).CashRegisterPrint(Samples.Bill(billTypeId)));
 
+            Assert.Contains("Blagajnik: Ana Novak\nBlagajniški dokument", Regex.Replace(text, " *\n+", "\n"));
             Assert.Contains("Številka: B-0007", text);
             Assert.Contains(billType, text);
             Assert.Contains("€ 250,00", text);
@@ -216,7 +218,7 @@ namespace DordaRia.Tests
         {
             var invoiceReturn = new PrintInvoiceReturn
             {
-                Number = "V-0003", InvReturnDate = Samples.Day, Taxed = true, Total = -5.24m, PaymentTypeName = "Gotovina", StaffName = "Ana Novak",
+                Number = "V-0003", SourceNumber = "2026-000100", InvReturnDate = Samples.Day, Taxed = true, Total = -5.24m, PaymentTypeName = "Gotovina", StaffName = "Ana Novak",
                 Items =
                 {
                     new Pos2InvoiceReturnItem { ProductName = "Moka", Quantity = -2, Unit = "kg", PriceSum = -3m, Ddv = 9.5m },
@@ -227,7 +229,7 @@ namespace DordaRia.Tests
 
             var text = CupsPdf.PrintedText(() => Samples.Printer().PrintInvoiceReturn(invoiceReturn));
 
-            foreach (var expected in new[] { "Vračilo št.: V-0003", "Moka", "kg", "€ 3,29-", "Kava z mlekom", "€ 1,95-", "Skupaj vrnjeno", "5,24", "22,00%", "9,50%" })
+            foreach (var expected in new[] { "Vračilo št.: V-0003", "Za račun št.: 2026-000100", "Moka", "kg", "€ 3,29-", "Kava z mlekom", "€ 1,95-", "Skupaj vrnjeno", "5,24", "22,00%", "9,50%" })
                 Assert.Contains(expected, text);
         }
     }

@@ -56,8 +56,8 @@ namespace DordaRia.Graphic
 
                 if (printerSet.StaffPrint && printerSet.StaffPrintLoc == 1)
                 {
-                    PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix,
-                        (PrintAlign)printerSet.StaffPrintAlign, bold: false);
+                    PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix + " " + _bill.StaffName,
+                        (PrintAlign)printerSet.StaffPrintAlign, bold: true);
 
                     _printParms.YPos += 5;
                 }

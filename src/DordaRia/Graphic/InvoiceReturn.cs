@@ -55,8 +55,8 @@ namespace DordaRia.Graphic
                 _printParms.GoToNextLine();
                 if (printerSet.StaffPrint && printerSet.StaffPrintLoc == 1)
                 {
-                    PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix,
-                        (PrintAlign)printerSet.StaffPrintAlign,false);
+                    PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix + " " + _inv.StaffName,
+                        (PrintAlign)printerSet.StaffPrintAlign,true);
 
                     _printParms.YPos += 5;
                 }
@@ -67,7 +67,7 @@ namespace DordaRia.Graphic
                 PosPrinterHelpers.PrintTextAlign(ref _printParms,
                     Localize.PosInvoiceReturnNumber + _inv.Number, PrintAlign.Left, true);
                 PosPrinterHelpers.PrintTextAlign(ref _printParms,
-                    Localize.PosInvoiceReturnSourceNumber + _inv.Number, PrintAlign.Left, true);
+                    Localize.PosInvoiceReturnSourceNumber + _inv.SourceNumber, PrintAlign.Left, true);
     
                 _printParms.YPos += 5;
                 PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PosInvoiceDate + _inv.InvReturnDate.ToShortDateString(),PrintAlign.Left,bold:false);

@@ -55,8 +55,8 @@ namespace DordaRia.Graphic
 
                 if (printerSet.StaffPrint && printerSet.StaffPrintLoc == 1)
                 {
-                    PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix,
-                        (PrintAlign)printerSet.StaffPrintAlign, false);
+                    PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix + " " + _inv.StaffName,
+                        (PrintAlign)printerSet.StaffPrintAlign, true);
                     _printParms.YPos += 5;
                 }
 

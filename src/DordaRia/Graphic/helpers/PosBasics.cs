@@ -19,7 +19,7 @@ namespace DordaRia.Graphic.helpers
                 }
                 else
                 {
-                    if (n == 2) pParams.YPos += 2;
+                    if (n++ == 2) pParams.YPos += 2;
                     pParams.UseNormalFont();
                     PosPrinterHelpers.PrintTextAlign(ref pParams, s,
                         (PrintAlign)printerSet.Header.Alingment);
