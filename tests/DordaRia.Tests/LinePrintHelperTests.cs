@@ -68,13 +68,14 @@ namespace DordaRia.Tests
 
             LinePrintHelper.PrintLineAlignedMulti(port, "ena dva tri stiri pet", 12, false);
             LinePrintHelper.PrintLineAlignedMulti(port, "", 12, false);
+            LinePrintHelper.PrintLineAlignedMulti(port, "ena neprekinjenabeseda dva", 12, false);
 
-            Assert.Equal(new[] { " ena dva", " tri stiri", " pet" }, port.Lines);
+            Assert.Equal(new[] { " ena dva", " tri stiri", " pet", " ena", " neprekinjenabeseda", " dva" }, port.Lines);
         }
 
         [Theory]
-        [InlineData("abcdefgh", "abcde...")]
-        [InlineData("abcdefg", "abcdefg")]
+        [InlineData("abcdefghi", "abcde...")]
+        [InlineData("abcdefgh", "abcdefgh")]
         public void TruncateText_CutsToTheWidthWithDots(string text, string truncated)
         {
             Assert.Equal(truncated, LinePrintHelper.TruncateText(text, 8));

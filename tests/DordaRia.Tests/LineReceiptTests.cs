@@ -89,8 +89,8 @@ namespace DordaRia.Tests
             var invoice = Samples.Invoice(new QuabenixInvoice
             {
                 ClientID = 7, Heading = "Malice delavcev", ClientName = "Marko Horvat", CardNumber = "00451", CreditBefor = 40m, CreditAfter = 35.45m,
-                CompletedReservation = new QuabenixReservation { Id = 101, ForDay = Samples.Day, SelectedTime = "12:00", SelectedMeal = 1 },
-                AddedReservation = new QuabenixReservation { Id = 102, ForDay = Samples.Day.AddDays(1), SelectedTime = "11:30", SelectedMeal = 5 },
+                CompletedReservation = new QuabenixReservation { Id = 101, ForDay = Samples.Day, SelectedTime = "12:00", SelectedMeal = 5 },
+                AddedReservation = new QuabenixReservation { Id = 102, ForDay = Samples.Day.AddDays(1), SelectedTime = "11:30", SelectedMeal = 1 },
                 Items = { new QuabenixInvoiceItem { ProductName = "Malica", Quantity = 0.35m, Unit = "kg", Price = 13m, PriceSum = 4.55m, Ddv = 9.5m } }
             });
 
@@ -98,7 +98,7 @@ namespace DordaRia.Tests
 
             foreach (var expected in new[] { "Št. dobavnice:2026-000123", "0,35 kg                           13,00/kg", "Malice delavcev", "Delavec: Marko Horvat",
                          "Št. kartice: 00451", "Kredit pred:                       40,00 ?", "Kredit po:                         35,45 ?",
-                         "Zaključena rezervacija št: 101", "Za dan 11. 12. 2026 smena 12:00 malica 1", "Dodana rezervacija št: 102", "Za dan 12. 12. 2026 smena 11:30 hladna malica" })
+                         "Zaključena rezervacija št: 101", "Za dan 11. 12. 2026 smena 12:00 hladna malica", "Dodana rezervacija št: 102", "Za dan 12. 12. 2026 smena 11:30 malica 1" })
                 Assert.Contains(expected, lines);
         }
 

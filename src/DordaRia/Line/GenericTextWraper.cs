@@ -39,6 +39,7 @@ namespace DordaRia.Line
             catch (Exception e)
             {
                 Log.Error("Error GenericTextWraper - GenericTextWraper ", e);
+                _defaultFont.Dispose();
                 throw;
             }
         }

@@ -313,7 +313,7 @@ namespace DordaRia.Line
                             LinePrintHelper.PrintLineAligned(port,
                                 Localize.ForDay + inv.CompletedReservation.ForDay.ToShortDateString() +
                                 Localize.QuabenixShift + inv.CompletedReservation.SelectedTime + " " +
-                                (inv.CompletedReservation.SelectedMeal == 4
+                                (inv.CompletedReservation.SelectedMeal == 5
                                     ? Localize.QuabenixColdMeal
                                     : Localize.QuabenixMeal + " " + inv.CompletedReservation.SelectedMeal),
                                 _width, _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);

@@ -62,7 +62,7 @@ namespace DordaRia.Line
 
         public static string TruncateText(string str, int maxWidth)
         {
-            if (str.Length < maxWidth)
+            if (str.Length <= maxWidth)
                 return str;
             return str.Substring(0, maxWidth - 3).PadRight(maxWidth, '.');
         }
@@ -192,7 +192,7 @@ namespace DordaRia.Line
             var p = 0;
             for (var i = 0; i < lines.Length; i++)
             {
-                while (p < sWords.Length && (lines[i] + " " + sWords[p]).Length < width)
+                while (p < sWords.Length && ((lines[i] + " " + sWords[p]).Length < width || lines[i] == null))
                 {
                     lines[i] += " " + sWords[p];
                     p++;

@@ -49,7 +49,7 @@ namespace DordaRia.Line
         /// <returns></returns>
         public bool CanCutPaper()
         {
-            return true;
+            return _settings.SelectedCutCode != PrinterCutCodes.None;
         }
 
         public void Write(string text)

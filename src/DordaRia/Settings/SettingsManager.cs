@@ -51,7 +51,7 @@ namespace DordaRia.Settings
                 SerialPrinterSettings =
                     SettingsIO.LoadFromFile(new QuabenixPrinterDTO.Settings.SerialPrinterSettings(), s) as QuabenixPrinterDTO.Settings.SerialPrinterSettings;
 
-                return true;
+                return SerialPrinterSettings != null;
             }
             catch (Exception ex)
             {
@@ -66,7 +66,7 @@ namespace DordaRia.Settings
             {
                 _log.Debug("Loading Pos settings from " + s);
                 PosPrinterSettings = SettingsIO.LoadFromFile(new QuabenixPrinterDTO.Settings.PosPrinterSettings(), s) as QuabenixPrinterDTO.Settings.PosPrinterSettings;
-                return true;
+                return PosPrinterSettings != null;
             }
             catch (Exception ex)
             {
