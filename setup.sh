@@ -9,8 +9,12 @@ if ! dpkg -s $packages >/dev/null 2>&1; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y $packages
 fi
 
-pgrep -x cupsd >/dev/null || cupsd
-for i in $(seq 1 30); do lpstat -r >/dev/null 2>&1 && break; sleep 1; done
+# lpstat -r exits 0 even when cupsd is down: wait until it says the scheduler runs.
+for i in $(seq 1 30); do
+    LC_ALL=C lpstat -r 2>/dev/null | grep -qx "scheduler is running" && break
+    pgrep -x cupsd >/dev/null || cupsd
+    sleep 1
+done
 
 # Receipt-PDF: a graphic receipt printer; Generic-Text-PDF: a "Generic / Text Only" one (line path).
 for queue in Receipt-PDF Generic-Text-PDF; do
