@@ -24,11 +24,12 @@ namespace DordaRia.Tests
 
         internal static string PrintedPdf(Func<bool> print)
         {
-            var before = Pdfs();
+            // by time, not name: cups-pdf names a file after its job and may write over an old one
+            var started = DateTime.UtcNow;
             Assert.True(print());
             for (var waited = 0; waited < 30000; waited += 200)
             {
-                var added = Pdfs().Except(before).FirstOrDefault();
+                var added = Pdfs().FirstOrDefault(pdf => File.GetLastWriteTimeUtc(pdf) >= started);
                 if (added != null && Run("lpstat", "-o").Trim().Length == 0)
                     return added;
                 Thread.Sleep(200);
