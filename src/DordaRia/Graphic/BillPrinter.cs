@@ -57,30 +57,30 @@ namespace DordaRia.Graphic
                 if (printerSet.StaffPrint && printerSet.StaffPrintLoc == 1)
                 {
                     PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix + " " + _bill.StaffName,
-                        (PrintAlign)printerSet.StaffPrintAlign, bold: true);
+                        (PrintAlign)printerSet.StaffPrintAlign, newLine: true);
 
                     _printParms.YPos += 5;
                 }
 
 
-                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.BillHeading, PrintAlign.Left,bold:true);
-                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.BillNumber + _bill.Number, PrintAlign.Left, bold:true);
+                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.BillHeading, PrintAlign.Left,newLine: true);
+                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.BillNumber + _bill.Number, PrintAlign.Left, newLine: true);
 
                 _printParms.YPos += 5;
-                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PosInvoiceDate +  _bill.DateBill.ToShortDateString(), PrintAlign.Left, bold:false);
-                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PosInvoiceTime + _bill.DateBill.ToShortTimeString(), PrintAlign.Right,bold:true);
+                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PosInvoiceDate +  _bill.DateBill.ToShortDateString(), PrintAlign.Left, newLine: false);
+                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PosInvoiceTime + _bill.DateBill.ToShortTimeString(), PrintAlign.Right,newLine: true);
                 _printParms.YPos += 3;
 
                 PosPrinterHelpers.DrawLine(ref _printParms);
              
                 _printParms.GoToNextLine();
                 var txtTrun=TextTruncator.TruncateText(_billTypeOut[(int)_bill.BillTypeID], (int)(_printParms.Width-30),_printParms);
-                PosPrinterHelpers.PrintTextAlign(ref _printParms, txtTrun, PrintAlign.Left, bold: true);
+                PosPrinterHelpers.PrintTextAlign(ref _printParms, txtTrun, PrintAlign.Left, newLine: true);
                 PosPrinterHelpers.DrawLine(ref _printParms);
 
-                PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.PosTotalToPay, bold:false);
+                PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.PosTotalToPay, newLine: false);
                 var txt = Localize.CurrencySymbol + " " + string.Format(Localize.MoneyFormat, _bill.Cash);
-                PosPrinterHelpers.PrintTextAlign(ref _printParms, txt, PrintAlign.Right, bold:true);
+                PosPrinterHelpers.PrintTextAlign(ref _printParms, txt, PrintAlign.Right, newLine: true);
                 _printParms.GoToNextLine();
                 //Print footer
 
@@ -88,12 +88,12 @@ namespace DordaRia.Graphic
                 {
                     txt = printerSet.StaffPrefix + " " + _bill.StaffName;
                     if (TextTruncator.TextSize(txt, _printParms.PrintFont)<_printParms.Width)
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, txt, (PrintAlign)printerSet.StaffPrintAlign, bold:true);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, txt, (PrintAlign)printerSet.StaffPrintAlign, newLine: true);
                     else
                     {
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix, (PrintAlign)printerSet.StaffPrintAlign, bold:true);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix, (PrintAlign)printerSet.StaffPrintAlign, newLine: true);
                         txt = TextTruncator.TruncateText(_bill.StaffName, (int)_printParms.Width, _printParms);
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, txt, (PrintAlign)printerSet.StaffPrintAlign, bold:true);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, txt, (PrintAlign)printerSet.StaffPrintAlign, newLine: true);
                     }
 
                     _printParms.YPos += 5;

@@ -70,8 +70,8 @@ namespace DordaRia.Graphic
                     Localize.PosInvoiceReturnSourceNumber + _inv.SourceNumber, PrintAlign.Left, true);
     
                 _printParms.YPos += 5;
-                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PosInvoiceDate + _inv.InvReturnDate.ToShortDateString(),PrintAlign.Left,bold:false);
-                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PosInvoiceTime + _inv.InvReturnDate.ToShortTimeString(), PrintAlign.Right,bold:true);
+                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PosInvoiceDate + _inv.InvReturnDate.ToShortDateString(),PrintAlign.Left,newLine: false);
+                PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PosInvoiceTime + _inv.InvReturnDate.ToShortTimeString(), PrintAlign.Right,newLine: true);
                 _printParms.YPos += 3;
 
                 PosPrinterHelpers.DrawLine(ref _printParms);
@@ -84,24 +84,24 @@ namespace DordaRia.Graphic
                         var it2 = it as Pos2InvoiceReturnItem;
                         if (printerSet.PrintProductNumbers)
                             PosPrinterHelpers.PrintTextLine(ref _printParms, it2.ProductNumber + " (" + it2.Quantity +
-                                                                             " " + (string.IsNullOrEmpty(it2.Unit) ? Localize.PosQuantity : it2.Unit) + ")",bold:true);
+                                                                             " " + (string.IsNullOrEmpty(it2.Unit) ? Localize.PosQuantity : it2.Unit) + ")",newLine: true);
                         else
-                            PosPrinterHelpers.PrintTextLine(ref _printParms, it2.Quantity + " " + (string.IsNullOrEmpty(it2.Unit)? Localize.PosQuantity: it2.Unit),bold:true);
+                            PosPrinterHelpers.PrintTextLine(ref _printParms, it2.Quantity + " " + (string.IsNullOrEmpty(it2.Unit)? Localize.PosQuantity: it2.Unit),newLine: true);
                     }
                     else
                     {
                         if (printerSet.PrintProductNumbers)
                             PosPrinterHelpers.PrintTextLine(ref _printParms, it.ProductNumber + " (" + it.Quantity +
-                                                                             " " + Localize.PosQuantity + ")",bold:true);
+                                                                             " " + Localize.PosQuantity + ")",newLine: true);
                         else
-                            PosPrinterHelpers.PrintTextLine(ref _printParms, it.Quantity + " " + Localize.PosQuantity,bold:true);
+                            PosPrinterHelpers.PrintTextLine(ref _printParms, it.Quantity + " " + Localize.PosQuantity,newLine: true);
                     }
 
 
 
                     var txt = TextTruncator.TruncateText(it.ProductName,
                         (int) (_printParms.Width - 30), _printParms);
-                    PosPrinterHelpers.PrintTextLine(ref _printParms, txt, bold:false);
+                    PosPrinterHelpers.PrintTextLine(ref _printParms, txt, newLine: false);
 
                     decimal sum = 0;
                     if (_inv.Taxed)
@@ -114,16 +114,16 @@ namespace DordaRia.Graphic
                     }
 
                     txt = Localize.CurrencySymbol + " " + string.Format(Localize.MoneyFormat, Math.Abs(sum))+(sum<0? "-":"") ;
-                    PosPrinterHelpers.PrintTextAlign(ref _printParms, txt, PrintAlign.Right, bold:true);
+                    PosPrinterHelpers.PrintTextAlign(ref _printParms, txt, PrintAlign.Right, newLine: true);
                 }
 
 
                 _printParms.GoToNextLine();
                 PosPrinterHelpers.DrawLine(ref _printParms);
                 _printParms.YPos += 5;
-                PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.PosTotalReturned,bold:false);
+                PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.PosTotalReturned,newLine: false);
                 var txt2 = Localize.CurrencySymbol + " " + string.Format(Localize.MoneyFormat, _inv.Total);
-                PosPrinterHelpers.PrintTextAlign(ref _printParms, txt2, PrintAlign.Right,bold:true);
+                PosPrinterHelpers.PrintTextAlign(ref _printParms, txt2, PrintAlign.Right,newLine: true);
                 _printParms.GoToNextLine();
                 //Print footer
 
@@ -135,33 +135,33 @@ namespace DordaRia.Graphic
                 else if (_settingsManager.PosPrinterSettings.PrintWidth < 250 ||
                          _settingsManager.PosPrinterSettings.TwoLineNoTaxStatment)
                 {
-                    PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.NoDDVStatmentPart1, bold:true);
-                    PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.NoDDVStatmentPart2, bold:true);
+                    PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.NoDDVStatmentPart1, newLine: true);
+                    PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.NoDDVStatmentPart2, newLine: true);
                     _printParms.YPos += 3;
                 }
                 else
                 {
                     var txt = Localize.NoDDVStatment;
-                    PosPrinterHelpers.PrintTextLine(ref _printParms, txt, bold:true);
+                    PosPrinterHelpers.PrintTextLine(ref _printParms, txt, newLine: true);
                     _printParms.YPos += 3;
                 }
 
                
                     PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PaymentType + _inv.PaymentTypeName,
-                        PrintAlign.Left, bold:true);
+                        PrintAlign.Left, newLine: true);
                 
 
                 if (printerSet.StaffPrint && printerSet.StaffPrintLoc == -1)
                 {
                     txt2 = printerSet.StaffPrefix + " " + _inv.StaffName;
                     if (TextTruncator.TextSize(txt2, _printParms.PrintFont) < _printParms.Width)
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, txt2, (PrintAlign)printerSet.StaffPrintAlign, bold:true);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, txt2, (PrintAlign)printerSet.StaffPrintAlign, newLine: true);
                     else
                     {
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix, (PrintAlign)printerSet.StaffPrintAlign, bold:true);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, printerSet.StaffPrefix, (PrintAlign)printerSet.StaffPrintAlign, newLine: true);
                         txt2 = TextTruncator.TruncateText(_inv.StaffName, (int) _printParms.Width, _printParms);
                         PosPrinterHelpers.PrintTextAlign(ref _printParms, txt2,
-                            (PrintAlign) printerSet.StaffPrintAlign, bold:true);
+                            (PrintAlign) printerSet.StaffPrintAlign, newLine: true);
                     }
 
                     _printParms.YPos += 5;
@@ -176,19 +176,19 @@ namespace DordaRia.Graphic
                         {
                             if (string.IsNullOrEmpty(line))
                                 break;
-                            PosPrinterHelpers.PrintTextAlign(ref _printParms, line, PrintAlign.Left, bold:true);
+                            PosPrinterHelpers.PrintTextAlign(ref _printParms, line, PrintAlign.Left, newLine: true);
                         }
 
                     }
                     else
                     {
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, this._inv.Comment, PrintAlign.Left, bold:true);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, this._inv.Comment, PrintAlign.Left, newLine: true);
                     }
                 }
 
 
                 foreach (var txt in printerSet.Footer.Lines)
-                    PosPrinterHelpers.PrintTextAlign(ref _printParms, txt, (PrintAlign)printerSet.Footer.Alingment, bold:true);
+                    PosPrinterHelpers.PrintTextAlign(ref _printParms, txt, (PrintAlign)printerSet.Footer.Alingment, newLine: true);
             }
             catch (Exception ex)
             {

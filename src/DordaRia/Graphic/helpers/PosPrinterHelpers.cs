@@ -6,7 +6,7 @@ namespace DordaRia.Graphic.helpers
 {
     /// <summary>
     /// Draws texts and lines at the position that PrintParams holds.
-    /// The last bool of each call ends the line when true (the callers name it bold).
+    /// The last bool of each call ends the line when true.
     /// </summary>
     internal static class PosPrinterHelpers
     {
@@ -17,7 +17,7 @@ namespace DordaRia.Graphic.helpers
         private static readonly float TextScale = OperatingSystem.IsWindows() ? 1f : 0.72f;
 
         internal static void PrintTextAlign(ref PrintParams pParams, string text, PrintAlign align = PrintAlign.Left,
-            bool bold = true)
+            bool newLine = true)
         {
             var x = pParams.XPos;
             if (align == PrintAlign.Center)
@@ -25,12 +25,12 @@ namespace DordaRia.Graphic.helpers
             else if (align == PrintAlign.Right)
                 x = pParams.Width - TextTruncator.TextSize(text, pParams.PrintFont);
 
-            DrawText(pParams, text, x, bold);
+            DrawText(pParams, text, x, newLine);
         }
 
-        internal static void PrintTextLine(ref PrintParams pParams, string text, bool bold = false)
+        internal static void PrintTextLine(ref PrintParams pParams, string text, bool newLine = false)
         {
-            DrawText(pParams, text, pParams.XPos, bold);
+            DrawText(pParams, text, pParams.XPos, newLine);
         }
 
         /// <summary>
