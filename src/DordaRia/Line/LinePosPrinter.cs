@@ -66,17 +66,15 @@ namespace DordaRia.Line
                 PrintClient(port);
 
                 //B2B header
-                var b2BInvoice = _inv as PrintB2BInvoice;
-                if (b2BInvoice != null)
+                if (_inv is PrintB2BInvoice b2BInvoice)
                 {
-                    var inv = b2BInvoice;
-                    LinePrintHelper.PrintLineAligned(port, inv.FirmName, _width,
+                    LinePrintHelper.PrintLineAligned(port, b2BInvoice.FirmName, _width,
                         _settingsManager.PosPrinterSettings.SlovenianCharSupport,
                         (PrintAlign)_printerSet.Header.Alingment);
-                    LinePrintHelper.PrintLineAligned(port, inv.FirmAddress, _width,
+                    LinePrintHelper.PrintLineAligned(port, b2BInvoice.FirmAddress, _width,
                         _settingsManager.PosPrinterSettings.SlovenianCharSupport,
                         (PrintAlign)_printerSet.Header.Alingment);
-                    LinePrintHelper.PrintLineAligned(port, inv.FirmVatNumber, _width,
+                    LinePrintHelper.PrintLineAligned(port, b2BInvoice.FirmVatNumber, _width,
                         _settingsManager.PosPrinterSettings.SlovenianCharSupport,
                         (PrintAlign)_printerSet.Header.Alingment);
                 }
@@ -108,18 +106,18 @@ namespace DordaRia.Line
                 foreach (var item in _inv.Items)
                 {
                     //Assume Quabenix Invoice, and add number of items (eg 0,35 kg)
-                    if (item is QuabenixInvoiceItem liItem)
+                    if (item is QuabenixInvoiceItem quabenixItem)
                     {
-                        var unit = liItem.Unit;
+                        var unit = quabenixItem.Unit;
 
-                        string right2;
+                        string left2;
                         if (_printerSet.PrintProductNumbers)
-                            right2 = liItem.ProductNumber + " (" + liItem.Quantity.ToString("N2") + " " + unit + ")";
+                            left2 = quabenixItem.ProductNumber + " (" + quabenixItem.Quantity.ToString("N2") + " " + unit + ")";
                         else
-                            right2 = liItem.Quantity.ToString("N2") + " " + unit;
-                        var left2 = string.Format(Localize.MoneyFormat, liItem.Price) + "/" + unit;
+                            left2 = quabenixItem.Quantity.ToString("N2") + " " + unit;
+                        var right2 = string.Format(Localize.MoneyFormat, quabenixItem.Price) + "/" + unit;
 
-                        LinePrintHelper.PrintLeftAndRight(port, right2, left2, _width,
+                        LinePrintHelper.PrintLeftAndRight(port, left2, right2, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport);
                     }
                     else if (item is Pos2InvoiceItem pos2Item)
@@ -241,31 +239,29 @@ namespace DordaRia.Line
 
 
                 //Option that Legacy Daltatia can send on invoice - if points are added of used
-                var daltatia = _inv as DaltatiaInvoice;
-                if (daltatia != null)
+                if (_inv is DaltatiaInvoice daltatia)
                 {
-                    var inv = daltatia;
-                    if (inv.Bonuses.ClientID > 1)
+                    if (daltatia.Bonuses.ClientID > 1)
                     {
                         LinePrintHelper.GoToNextLine(port);
 
-                        LinePrintHelper.PrintLineAligned(port, inv.Bonuses.Heading, _width,
+                        LinePrintHelper.PrintLineAligned(port, daltatia.Bonuses.Heading, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);
                         LinePrintHelper.DrawLine(port, _width, '-',
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport);
-                        LinePrintHelper.PrintLineAligned(port, Localize.DaltatiaMember + inv.Bonuses.ClientName, _width,
+                        LinePrintHelper.PrintLineAligned(port, Localize.DaltatiaMember + daltatia.Bonuses.ClientName, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);
 
                         var ll = Localize.PointsBefore;
-                        var rr = inv.Bonuses.PointsBefore.ToString("N0");
+                        var rr = daltatia.Bonuses.PointsBefore.ToString("N0");
                         LinePrintHelper.PrintLeftAndRight(port, ll, rr, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport);
                         ll = Localize.PointsAfter;
-                        rr = inv.Bonuses.PointsAfter.ToString("N0");
+                        rr = daltatia.Bonuses.PointsAfter.ToString("N0");
                         LinePrintHelper.PrintLeftAndRight(port, ll, rr, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport);
 
-                        foreach (var s in inv.Bonuses.BonusLines)
+                        foreach (var s in daltatia.Bonuses.BonusLines)
                         {
                             LinePrintHelper.PrintLineAligned(port, s, _width,
                                 _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);
@@ -275,62 +271,60 @@ namespace DordaRia.Line
                 }
 
                 //Option that Legacy Quabenix can send on customer credit
-                var quabenix = _inv as QuabenixInvoice;
-                if (quabenix != null)
+                if (_inv is QuabenixInvoice quabenix)
                 {
-                    var inv = quabenix;
-                    if (inv.ClientID > 1)
+                    if (quabenix.ClientID > 1)
                     {
                         LinePrintHelper.GoToNextLine(port);
                         //Heading
-                        LinePrintHelper.PrintLineAligned(port, inv.Heading, _width,
+                        LinePrintHelper.PrintLineAligned(port, quabenix.Heading, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);
                         LinePrintHelper.DrawLine(port, _width, '-',
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport);
                         //User name
-                        LinePrintHelper.PrintLineAligned(port, Localize.QuabenixWorker + inv.ClientName, _width,
+                        LinePrintHelper.PrintLineAligned(port, Localize.QuabenixWorker + quabenix.ClientName, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);
                         //Card number
-                        LinePrintHelper.PrintLineAligned(port, Localize.CardNumber + inv.CardNumber, _width,
+                        LinePrintHelper.PrintLineAligned(port, Localize.CardNumber + quabenix.CardNumber, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);
                         //Credit before
                         var ll = Localize.CreditBefore;
-                        var rr = inv.CreditBefor.ToString("C2");
+                        var rr = quabenix.CreditBefor.ToString("C2");
                         LinePrintHelper.PrintLeftAndRight(port, ll, rr, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport);
                         //Credit after
                         ll = Localize.CreditAfter;
-                        rr = inv.CreditAfter.ToString("C2");
+                        rr = quabenix.CreditAfter.ToString("C2");
                         LinePrintHelper.PrintLeftAndRight(port, ll, rr, _width,
                             _settingsManager.PosPrinterSettings.SlovenianCharSupport);
 
                         //Reservation Closed
-                        if (inv.CompletedReservation != null)
+                        if (quabenix.CompletedReservation != null)
                         {
                             LinePrintHelper.PrintLineAligned(port,
-                                Localize.QuabenixReservationClosed + inv.CompletedReservation.Id, _width,
+                                Localize.QuabenixReservationClosed + quabenix.CompletedReservation.Id, _width,
                                 _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);
                             LinePrintHelper.PrintLineAligned(port,
-                                Localize.ForDay + inv.CompletedReservation.ForDay.ToShortDateString() +
-                                Localize.QuabenixShift + inv.CompletedReservation.SelectedTime + " " +
-                                (inv.CompletedReservation.SelectedMeal == 5
+                                Localize.ForDay + quabenix.CompletedReservation.ForDay.ToShortDateString() +
+                                Localize.QuabenixShift + quabenix.CompletedReservation.SelectedTime + " " +
+                                (quabenix.CompletedReservation.SelectedMeal == 5
                                     ? Localize.QuabenixColdMeal
-                                    : Localize.QuabenixMeal + " " + inv.CompletedReservation.SelectedMeal),
+                                    : Localize.QuabenixMeal + " " + quabenix.CompletedReservation.SelectedMeal),
                                 _width, _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);
                         }
 
                         //Reservations added
-                        if (inv.AddedReservation != null)
+                        if (quabenix.AddedReservation != null)
                         {
                             LinePrintHelper.PrintLineAligned(port,
-                                Localize.QuabenixNewReservation + inv.AddedReservation.Id, _width,
+                                Localize.QuabenixNewReservation + quabenix.AddedReservation.Id, _width,
                                 _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);
                             LinePrintHelper.PrintLineAligned(port,
-                                Localize.ForDay + inv.AddedReservation.ForDay.ToShortDateString() +
-                                Localize.QuabenixShift + inv.AddedReservation.SelectedTime + " " +
-                                (inv.AddedReservation.SelectedMeal == 5
+                                Localize.ForDay + quabenix.AddedReservation.ForDay.ToShortDateString() +
+                                Localize.QuabenixShift + quabenix.AddedReservation.SelectedTime + " " +
+                                (quabenix.AddedReservation.SelectedMeal == 5
                                     ? Localize.QuabenixColdMeal
-                                    : Localize.QuabenixMeal + " " + inv.AddedReservation.SelectedMeal),
+                                    : Localize.QuabenixMeal + " " + quabenix.AddedReservation.SelectedMeal),
                                 _width, _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Left);
                         }
                     }
