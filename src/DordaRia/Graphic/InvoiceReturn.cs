@@ -44,7 +44,7 @@ namespace DordaRia.Graphic
         {
             try
             {
-                _printParms = new PrintParams((g),0,5, printerSet.PrintWidth,printerSet.SlovenianCharSupport);
+                _printParms = new PrintParams(g,0,5, printerSet.PrintWidth,printerSet.SlovenianCharSupport);
                 //Print header
 
                 _printParms.YPos += 3;
@@ -79,9 +79,8 @@ namespace DordaRia.Graphic
                 //Print items
                 foreach (var it in _inv.Items)
                 {
-                    if (it is Pos2InvoiceReturnItem)
+                    if (it is Pos2InvoiceReturnItem it2)
                     {
-                        var it2 = it as Pos2InvoiceReturnItem;
                         if (printerSet.PrintProductNumbers)
                             PosPrinterHelpers.PrintTextLine(ref _printParms, it2.ProductNumber + " (" + it2.Quantity +
                                                                              " " + (string.IsNullOrEmpty(it2.Unit) ? Localize.PosQuantity : it2.Unit) + ")",newLine: true);

@@ -38,9 +38,8 @@ namespace DordaRia.Graphic
                 PosBasics.PrintHeader(printerSet, ref _printParms);
                 _printParms.GoToNextLine();
 
-                if (_inv is PrintB2BInvoice)
+                if (_inv is PrintB2BInvoice inv)
                 {
-                    var inv = (PrintB2BInvoice)_inv;
                     PosPrinterHelpers.PrintTextAlign(ref _printParms, inv.FirmName,
                         (PrintAlign)printerSet.Header.Alingment);
                     PosPrinterHelpers.PrintTextAlign(ref _printParms, inv.FirmAddress,
@@ -90,9 +89,8 @@ namespace DordaRia.Graphic
                             PosPrinterHelpers.PrintTextAlign(ref _printParms, item.Quantity.ToString("N2") + " " + unit + "(" + item.Price.ToString("C2") + "/" + unit + ")");
                         }
                     }
-                    else if (posSellItem is Pos2InvoiceItem)
+                    else if (posSellItem is Pos2InvoiceItem pos2Sell)
                     {
-                        Pos2InvoiceItem pos2Sell = posSellItem as Pos2InvoiceItem;
                         if (printerSet.PrintProductNumbers)
                         {
                             PosPrinterHelpers.PrintTextLine(ref _printParms, posSellItem.ProductNumber + "(" + posSellItem.Quantity + " " + (string.IsNullOrEmpty(pos2Sell.Unit) ? Localize.PosQuantity : pos2Sell.Unit) + ")", true);
@@ -180,71 +178,71 @@ namespace DordaRia.Graphic
 
                 PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PaymentType + _inv.PaymentTypeName, PrintAlign.Left, true);
 
-                if (_inv is DaltatiaInvoice miI)
+                if (_inv is DaltatiaInvoice daltatia)
                 {
-                    if (miI.Bonuses.ClientID > 1)
+                    if (daltatia.Bonuses.ClientID > 1)
                     {
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, miI.Bonuses.Heading, PrintAlign.Center, true);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, daltatia.Bonuses.Heading, PrintAlign.Center, true);
                         _printParms.YPos += 3;
                         PosPrinterHelpers.DrawLine(ref _printParms);
                         _printParms.YPos += 2;
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.DaltatiaMember + miI.Bonuses.ClientName);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.DaltatiaMember + daltatia.Bonuses.ClientName);
 
                         PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PointsBefore, PrintAlign.Left, false);
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, miI.Bonuses.PointsBefore.ToString("N0"), PrintAlign.Right, true);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, daltatia.Bonuses.PointsBefore.ToString("N0"), PrintAlign.Right, true);
 
                         PosPrinterHelpers.PrintTextAlign(ref _printParms, Localize.PointsAfter, PrintAlign.Left, false);
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, miI.Bonuses.PointsAfter.ToString("N0"), PrintAlign.Right, true);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, daltatia.Bonuses.PointsAfter.ToString("N0"), PrintAlign.Right, true);
 
                         _printParms.YPos += 3;
-                        foreach (string bonusLine in miI.Bonuses.BonusLines)
+                        foreach (string bonusLine in daltatia.Bonuses.BonusLines)
                         {
                             PosPrinterHelpers.PrintTextAlign(ref _printParms, bonusLine, PrintAlign.Left, true);
                         }
                     }
                 }
 
-                if (_inv is QuabenixInvoice liI)
+                if (_inv is QuabenixInvoice quabenix)
                 {
-                    if (liI.ClientID > 1)
+                    if (quabenix.ClientID > 1)
                     {
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, liI.Heading, PrintAlign.Center, true);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, quabenix.Heading, PrintAlign.Center, true);
                         _printParms.YPos += 3;
                         PosPrinterHelpers.DrawLine(ref _printParms);
                         _printParms.YPos += 2;
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, "Delavec: " + liI.ClientName);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, "Delavec: " + quabenix.ClientName);
 
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, "Št kartice: " + liI.CardNumber);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, "Št kartice: " + quabenix.CardNumber);
 
-                        if (liI.IsNoCredit)
+                        if (quabenix.IsNoCredit)
                         {
                             PosPrinterHelpers.PrintTextAlign(ref _printParms, "Malice: ", PrintAlign.Left, false);
-                            PosPrinterHelpers.PrintTextAlign(ref _printParms, liI.MealQunatityCurrentMonth.ToString("N0"), PrintAlign.Right, true);
+                            PosPrinterHelpers.PrintTextAlign(ref _printParms, quabenix.MealQunatityCurrentMonth.ToString("N0"), PrintAlign.Right, true);
 
                             PosPrinterHelpers.PrintTextAlign(ref _printParms, "Malice gotovina", PrintAlign.Left, false);
-                            PosPrinterHelpers.PrintTextAlign(ref _printParms, liI.MealValueCurrentMonth.ToString("C2"), PrintAlign.Right, true);
+                            PosPrinterHelpers.PrintTextAlign(ref _printParms, quabenix.MealValueCurrentMonth.ToString("C2"), PrintAlign.Right, true);
                         }
                         else
                         {
                             PosPrinterHelpers.PrintTextAlign(ref _printParms, "Kredit pred:", PrintAlign.Left, false);
-                            PosPrinterHelpers.PrintTextAlign(ref _printParms, liI.CreditBefor.ToString("C2"), PrintAlign.Right, true);
+                            PosPrinterHelpers.PrintTextAlign(ref _printParms, quabenix.CreditBefor.ToString("C2"), PrintAlign.Right, true);
 
                             PosPrinterHelpers.PrintTextAlign(ref _printParms, "Kredit po:", PrintAlign.Left, false);
-                            PosPrinterHelpers.PrintTextAlign(ref _printParms, liI.CreditAfter.ToString("C2"), PrintAlign.Right, true);
+                            PosPrinterHelpers.PrintTextAlign(ref _printParms, quabenix.CreditAfter.ToString("C2"), PrintAlign.Right, true);
                         }
 
 
 
-                        if (liI.CompletedReservation != null)
+                        if (quabenix.CompletedReservation != null)
                         {
-                            PosPrinterHelpers.PrintTextAlign(ref _printParms, "Zaključena rezervacija št: " + liI.CompletedReservation.Id.ToString(), PrintAlign.Left, true);
-                            PosPrinterHelpers.PrintTextAlign(ref _printParms, "za dan" + liI.CompletedReservation.ForDay.ToShortDateString() + " smena " + liI.CompletedReservation.SelectedTime + " " + liI.CompletedReservation.MealStr, PrintAlign.Left, true);
+                            PosPrinterHelpers.PrintTextAlign(ref _printParms, "Zaključena rezervacija št: " + quabenix.CompletedReservation.Id.ToString(), PrintAlign.Left, true);
+                            PosPrinterHelpers.PrintTextAlign(ref _printParms, "za dan" + quabenix.CompletedReservation.ForDay.ToShortDateString() + " smena " + quabenix.CompletedReservation.SelectedTime + " " + quabenix.CompletedReservation.MealStr, PrintAlign.Left, true);
 
                         }
-                        if (liI.AddedReservation != null)
+                        if (quabenix.AddedReservation != null)
                         {
-                            PosPrinterHelpers.PrintTextAlign(ref _printParms, "Dodana rezervacija št: " + liI.AddedReservation.Id.ToString(), PrintAlign.Left, true);
-                            PosPrinterHelpers.PrintTextAlign(ref _printParms, "za dan" + liI.AddedReservation.ForDay.ToShortDateString() + " smena " + liI.AddedReservation.SelectedTime + " " + liI.AddedReservation.MealStr, PrintAlign.Left, true);
+                            PosPrinterHelpers.PrintTextAlign(ref _printParms, "Dodana rezervacija št: " + quabenix.AddedReservation.Id.ToString(), PrintAlign.Left, true);
+                            PosPrinterHelpers.PrintTextAlign(ref _printParms, "za dan" + quabenix.AddedReservation.ForDay.ToShortDateString() + " smena " + quabenix.AddedReservation.SelectedTime + " " + quabenix.AddedReservation.MealStr, PrintAlign.Left, true);
                         }
 
                         _printParms.YPos += 3;
