@@ -74,7 +74,7 @@ namespace DordaRia.Graphic
                 PosPrinterHelpers.DrawLine(ref _printParms);
              
                 _printParms.GoToNextLine();
-                var txtTrun=TextTruncator.TruncateText(_billTypeOut[(int)_bill.BillTypeID], (int)(_printParms.Width-30),_printParms);
+                var txtTrun=TextTruncator.TruncateText(_billTypeOut[_bill.BillTypeID], (int)(_printParms.Width-30),_printParms);
                 PosPrinterHelpers.PrintTextAlign(ref _printParms, txtTrun, PrintAlign.Left, newLine: true);
                 PosPrinterHelpers.DrawLine(ref _printParms);
 

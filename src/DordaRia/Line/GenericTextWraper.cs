@@ -20,18 +20,16 @@ namespace DordaRia.Line
 
         public GenericTextWraper(PosPrinterSettings posPrintSettings, Action<IPrintLines> writeReportFunc, SerialPrinterSettings serialSettings)
         {
-            var ppS = posPrintSettings;
-
             _writeReportFunc = writeReportFunc;
             _serialSettings = serialSettings;
 
-            _defaultFont = new Font(ppS.FontName, ppS.FontSize);
+            _defaultFont = new Font(posPrintSettings.FontName, posPrintSettings.FontSize);
 
             try
             {
                 using (var pd = new PrintDocument())
                 {
-                    pd.PrinterSettings.PrinterName = ppS.PrinterName;
+                    pd.PrinterSettings.PrinterName = posPrintSettings.PrinterName;
                     pd.PrintPage += pd_PrintPage;
                     pd.Print();
                 }
@@ -79,7 +77,7 @@ namespace DordaRia.Line
 
         public void WaitPerLine()
         {
-            if (_serialSettings.LinePrintWait != 500) { System.Threading.Thread.Sleep(_serialSettings.LinePrintWait); }
+            if (_serialSettings.LinePrintWait != 500) { Thread.Sleep(_serialSettings.LinePrintWait); }
         }
 
         public void Open()
@@ -96,7 +94,7 @@ namespace DordaRia.Line
         void pd_PrintPage(object sender, PrintPageEventArgs e)
         {
             _ev = e;
-            _writeReportFunc((IPrintLines)this);
+            _writeReportFunc(this);
             _ev.HasMorePages = false;
         }
 

@@ -91,7 +91,7 @@ namespace DordaRia.Line
 
             LinePrintHelper.GoToNextLine(port);
 
-            var billOut = LinePrintHelper.TruncateText(_billTypeOut[(int)_bill.BillTypeID], (int)(_width * 0.6));
+            var billOut = LinePrintHelper.TruncateText(_billTypeOut[_bill.BillTypeID], (int)(_width * 0.6));
             LinePrintHelper.PrintLineAligned(port, billOut, _width,
                 _settingsManager.PosPrinterSettings.SlovenianCharSupport);
 

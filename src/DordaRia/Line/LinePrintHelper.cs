@@ -50,8 +50,7 @@ namespace DordaRia.Line
 
         public static void DrawLine(IPrintLines port, int width, char c, bool slovenianCharSupport)
         {
-            var lWidth = "";
-            PrintLine(port, lWidth.PadRight(width, c), slovenianCharSupport);
+            PrintLine(port, new string(c, width), slovenianCharSupport);
         }
 
         public static void GoToNextLine(IPrintLines port)

@@ -43,13 +43,13 @@ namespace DordaRia.Settings
         }
 
 
-        public bool LoadSerialSettings(string s)
+        public bool LoadSerialSettings(string path)
         {
             try
             {
-                _log.Debug("Loading Serial settings from " + s);
+                _log.Debug("Loading Serial settings from " + path);
                 SerialPrinterSettings =
-                    SettingsIO.LoadFromFile(new QuabenixPrinterDTO.Settings.SerialPrinterSettings(), s) as QuabenixPrinterDTO.Settings.SerialPrinterSettings;
+                    SettingsIO.LoadFromFile(new QuabenixPrinterDTO.Settings.SerialPrinterSettings(), path) as QuabenixPrinterDTO.Settings.SerialPrinterSettings;
 
                 return SerialPrinterSettings != null;
             }
@@ -60,12 +60,12 @@ namespace DordaRia.Settings
             }
         }
 
-        public bool LoadPosSettings(string s)
+        public bool LoadPosSettings(string path)
         {
             try
             {
-                _log.Debug("Loading Pos settings from " + s);
-                PosPrinterSettings = SettingsIO.LoadFromFile(new QuabenixPrinterDTO.Settings.PosPrinterSettings(), s) as QuabenixPrinterDTO.Settings.PosPrinterSettings;
+                _log.Debug("Loading Pos settings from " + path);
+                PosPrinterSettings = SettingsIO.LoadFromFile(new QuabenixPrinterDTO.Settings.PosPrinterSettings(), path) as QuabenixPrinterDTO.Settings.PosPrinterSettings;
                 return PosPrinterSettings != null;
             }
             catch (Exception ex)
