@@ -47,9 +47,9 @@ namespace DordaRia
                 if (!SettingsMng.PosPrinterSettings.PrinterName.Contains("Generic") ||
                     !SettingsMng.PosPrinterSettings.PrinterName.Contains("Text"))
                 {
-                    using (var result = new PosInvoice(SettingsMng, inv))
+                    using (var document = new PosInvoice(SettingsMng, inv))
                     {
-                        var graphicPrinter = new GraphicPrinter(SettingsMng.PosPrinterSettings, result);
+                        var graphicPrinter = new GraphicPrinter(SettingsMng.PosPrinterSettings, document);
                        return graphicPrinter.Print();
                     }
                 }
@@ -73,16 +73,16 @@ namespace DordaRia
                     !SettingsMng.PosPrinterSettings.PrinterName.Contains("Text"))
                 {
 
-                    using (var result = new EndOfDayReport(billDiary, turnOver, byPayments, invoices, taxSummary,  staffName))
+                    using (var document = new EndOfDayReport(billDiary, turnOver, byPayments, invoices, taxSummary,  staffName))
                     {
-                        var graphicPrinter = new GraphicPrinter(SettingsMng.PosPrinterSettings, result);
+                        var graphicPrinter = new GraphicPrinter(SettingsMng.PosPrinterSettings, document);
                         return graphicPrinter.Print();
                     }
                 }
             }
 
-            LineEndOfDayReport linePosPrinter = new LineEndOfDayReport(SettingsMng, billDiary, turnOver, byPayments, invoices, taxSummary, staffName);
-            return linePosPrinter.Print();
+            LineEndOfDayReport lineDayReport = new LineEndOfDayReport(SettingsMng, billDiary, turnOver, byPayments, invoices, taxSummary, staffName);
+            return lineDayReport.Print();
         }
 
         public bool CashRegisterPrint(PrintBill bill)
@@ -99,16 +99,16 @@ namespace DordaRia
                     !SettingsMng.PosPrinterSettings.PrinterName.Contains("Text"))
                 {
 
-                    using (var result = new BillPrinter(bill))
+                    using (var document = new BillPrinter(bill))
                     {
-                        var graphicPrinter = new GraphicPrinter(SettingsMng.PosPrinterSettings, result);
+                        var graphicPrinter = new GraphicPrinter(SettingsMng.PosPrinterSettings, document);
                        return graphicPrinter.Print();
                     }
                 }
             }
 
-            LineBill linePosPrinter = new LineBill(SettingsMng, bill);
-            return linePosPrinter.Print();
+            LineBill lineBill = new LineBill(SettingsMng, bill);
+            return lineBill.Print();
         }
 
         public bool PrintMonthTaxes(TaxesMonthSummray taxesMonth)
@@ -124,16 +124,16 @@ namespace DordaRia
                     !SettingsMng.PosPrinterSettings.PrinterName.Contains("Text"))
                 {
 
-                    using (var result = new MonthTaxes(taxesMonth))
+                    using (var document = new MonthTaxes(taxesMonth))
                     {
-                        var graphicPrinter = new GraphicPrinter(SettingsMng.PosPrinterSettings, result);
+                        var graphicPrinter = new GraphicPrinter(SettingsMng.PosPrinterSettings, document);
                        return graphicPrinter.Print();
                     }
                 }
             }
 
-            LineMonthTaxes linePosPrinter = new LineMonthTaxes(SettingsMng, taxesMonth);
-            return linePosPrinter.Print();
+            LineMonthTaxes lineMonthTaxes = new LineMonthTaxes(SettingsMng, taxesMonth);
+            return lineMonthTaxes.Print();
         }
 
         public bool PrintInvoiceReturn(PrintInvoiceReturn inv)
@@ -150,9 +150,9 @@ namespace DordaRia
                     !SettingsMng.PosPrinterSettings.PrinterName.Contains("Text"))
                 {
                     
-                    using (var result = new InvoiceReturn(SettingsMng, inv))
+                    using (var document = new InvoiceReturn(SettingsMng, inv))
                     {
-                        var graphicPrinter = new GraphicPrinter(SettingsMng.PosPrinterSettings, result);
+                        var graphicPrinter = new GraphicPrinter(SettingsMng.PosPrinterSettings, document);
                         return graphicPrinter.Print();
                     }
                     
