@@ -62,8 +62,8 @@ namespace DordaRia.Graphic
             PrintReportHeader(_pParams);
             PrintBillDiary(_pParams);
             _pParams.GoToNextLine();
-            PrintSummeryByPaymentTypes(_pParams);
-            PrintTrunOver(_pParams);
+            PrintSummaryByPaymentTypes(_pParams);
+            PrintTurnOver(_pParams);
             PrintInvoices(_pParams);
             PrintTaxSummary(_pParams);
             foreach (var str in printerSet.Footer.Lines)
@@ -90,7 +90,7 @@ namespace DordaRia.Graphic
             pParams.GoToNextLine();
         }
 
-        private void PrintTrunOver(PrintParams pParams)
+        private void PrintTurnOver(PrintParams pParams)
         {
             pParams.YPos += 16;
             pParams.UseInvoiceNumFont();
@@ -110,7 +110,7 @@ namespace DordaRia.Graphic
             pParams.YPos += 2;
         }
 
-        private void PrintSummeryByPaymentTypes(PrintParams pParams)
+        private void PrintSummaryByPaymentTypes(PrintParams pParams)
         {
             if (_byPaymentType == null)
                 return;

@@ -133,17 +133,17 @@ namespace DordaRia.Graphic
                     if (_inv.PopByProduct > 0)
                     {
                         PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.PosDiscountProduct);
-                        var decoutnText = Localize.CurrencySymbol + " " + string.Format(Localize.MoneyFormat,
+                        var discountText = Localize.CurrencySymbol + " " + string.Format(Localize.MoneyFormat,
                                               _inv.PopByProduct);
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, decoutnText, PrintAlign.Right);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, discountText, PrintAlign.Right);
                     }
 
                     if (_inv.TotalPopOnInvoice > 0)
                     {
                         PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.PosDiscountInvoice);
-                        var decoutnText = Localize.CurrencySymbol + " " + string.Format(Localize.MoneyFormat,
+                        var discountText = Localize.CurrencySymbol + " " + string.Format(Localize.MoneyFormat,
                                               _inv.TotalPopOnInvoice);
-                        PosPrinterHelpers.PrintTextAlign(ref _printParms, decoutnText, PrintAlign.Right);
+                        PosPrinterHelpers.PrintTextAlign(ref _printParms, discountText, PrintAlign.Right);
                     }
 
                     _printParms.YPos += 5;
@@ -151,8 +151,8 @@ namespace DordaRia.Graphic
                 }
 
                 PosPrinterHelpers.PrintTextLine(ref _printParms, Localize.PosTotalToPay);
-                var totakStr = Localize.CurrencySymbol + " " + string.Format(Localize.MoneyFormat, _inv.Total);
-                PosPrinterHelpers.PrintTextAlign(ref _printParms, totakStr, PrintAlign.Right);
+                var totalStr = Localize.CurrencySymbol + " " + string.Format(Localize.MoneyFormat, _inv.Total);
+                PosPrinterHelpers.PrintTextAlign(ref _printParms, totalStr, PrintAlign.Right);
 
                 _printParms.GoToNextLine();
                 if (_inv.Taxed)

@@ -82,8 +82,8 @@ namespace DordaRia.Line
             PrintHeader(port);
             PrintReportHeader(port);
             PrintBillDiary(port);
-            PrintSummeryByPaymentTypes(port);
-            PrintTrunOver(port);
+            PrintSummaryByPaymentTypes(port);
+            PrintTurnOver(port);
             PrintInvoices(port);
             PrintTaxSummary(port);
 
@@ -174,7 +174,7 @@ namespace DordaRia.Line
             LinePrintHelper.GoToNextLine(port);
         }
 
-        private void PrintTrunOver(IPrintLines port)
+        private void PrintTurnOver(IPrintLines port)
         {
             LinePrintHelper.PrintLineAligned(port, Localize.ByTurnoverType, _width,
                 _settingsManager.PosPrinterSettings.SlovenianCharSupport, PrintAlign.Center);
@@ -193,7 +193,7 @@ namespace DordaRia.Line
             LinePrintHelper.DrawLine(port, _width, '-', _settingsManager.PosPrinterSettings.SlovenianCharSupport);
         }
 
-        private void PrintSummeryByPaymentTypes(IPrintLines port)
+        private void PrintSummaryByPaymentTypes(IPrintLines port)
         {
             if (_byPaymentType == null)
                 return;
